@@ -1,0 +1,114 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace FileHasher
+{
+    [Serializable]
+    public struct fileHashes
+    {
+        public string file;
+        public string hash;
+
+        public fileHashes(string file, string hash)
+        {
+            this.file = file;
+            this.hash = hash;
+        }
+    }
+
+    class Program
+    {
+        public static string path;
+        public static string domain;
+
+        static void Main(string[] args)
+        {
+            Console.WriteLine("Enter the the directory with the files to hash in MD5.");
+
+            path = Console.ReadLine();
+
+            Console.WriteLine("Do you want to use a domain name to replace the root folder? [y/n]");
+
+            if (Console.ReadLine() == "y")
+            {
+                Console.WriteLine("Enter the domain.");
+                domain = Console.ReadLine();
+
+                // Any failure, such as a missing folder or an unreadable file, ends the loop
+                // silently and no output.json is written.
+                try
+                {
+                    string[] files = Directory.GetFiles(path, "*", SearchOption.AllDirectories);
+                    Console.WriteLine($"Found {files.Length} in the path.");
+
+                    foreach (string file in files)
+                    {
+
+                        // Replace swaps every occurrence of the typed folder text, not only the
+                        // leading one, and matches case exactly, so a path typed in different case
+                        // than the file system returns is left unchanged.
+                        string newPath = file.Replace(path, domain);
+                        string newPath2 = newPath.Replace(@"\", "/");
+
+                        _fileHashes.Add(new fileHashes(newPath2, CreateMd5ForFile(file)));
+
+                        Console.WriteLine("Added File : " + file);
+                    }
+
+                    // The output goes to the current working directory, not the scanned folder,
+                    // and overwrites any earlier output.json.
+                    File.WriteAllText("./output.json", JsonConvert.SerializeObject(_fileHashes, Formatting.Indented));
+
+                    Console.WriteLine("Done!");
+                }
+                catch { }
+            }
+            else
+            {
+                try
+                {
+                    string[] files = Directory.GetFiles(path, "*", SearchOption.AllDirectories);
+                    Console.WriteLine($"Found {files.Length} in the path.");
+
+                    foreach (string file in files)
+                    {
+
+                        string newPath2 = file.Replace(@"\", "/");
+
+                        _fileHashes.Add(new fileHashes(newPath2, CreateMd5ForFile(file)));
+
+                        Console.WriteLine("Added File : " + file);
+                    }
+
+                    File.WriteAllText("./output.json", JsonConvert.SerializeObject(_fileHashes.ToArray(), Formatting.Indented));
+
+                    Console.WriteLine("Done!");
+                }
+                catch { }
+            }
+
+            Console.ReadLine();
+        }
+
+        public static String CreateMd5ForFile(string path)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                // The whole file is loaded into memory before hashing, so memory use grows with
+                // the largest file.
+                byte[] bytes = File.ReadAllBytes(path);
+                byte[] retVal = md5.ComputeHash(bytes);
+                StringBuilder stringBuilder = new StringBuilder();
+                for (int i = 0; i < retVal.Length; i++)
+                { stringBuilder.Append((retVal[i].ToString("X2"))); }
+                return stringBuilder.ToString();
+            }
+        }
+
+        public static List<fileHashes> _fileHashes = new List<fileHashes>();
+    }
+}
