@@ -48,10 +48,7 @@ namespace FileHasher
                     foreach (string file in files)
                     {
 
-                        // Replace swaps every occurrence of the typed folder text, not only the
-                        // leading one, and matches case exactly, so a path typed in different case
-                        // than the file system returns is left unchanged.
-                        string newPath = file.Replace(path, domain);
+                        string newPath = domain + file.Substring(path.Length);
                         string newPath2 = newPath.Replace(@"\", "/");
 
                         _fileHashes.Add(new fileHashes(newPath2, CreateMd5ForFile(file)));

@@ -17,6 +17,7 @@ namespace FileHasher.Tests
             string work = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(Path.Combine(work, "site", "sub"));
             File.WriteAllText(Path.Combine(work, "site", "a.txt"), "abc");
+            File.WriteAllText(Path.Combine(work, "site", "site.txt"), "abc");
             File.WriteAllText(Path.Combine(work, "site", "sub", "b.txt"), "");
 
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "FileHasher.dll"))
@@ -49,6 +50,7 @@ namespace FileHasher.Tests
             var expected = new Dictionary<string, string>
             {
                 [root + "/a.txt"] = "900150983CD24FB0D6963F7D28E17F72",
+                [root + "/site.txt"] = "900150983CD24FB0D6963F7D28E17F72",
                 [root + "/sub/b.txt"] = "D41D8CD98F00B204E9800998ECF8427E"
             };
             Assert.Equal(expected, files);
