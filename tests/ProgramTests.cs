@@ -23,14 +23,12 @@ namespace FileHasher.Tests
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "FileHasher.dll"))
             {
                 WorkingDirectory = work,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true
+                RedirectStandardInput = true
             };
             using (Process process = Process.Start(start))
             {
                 process.StandardInput.Write(answers);
                 process.StandardInput.Close();
-                process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000));
             }
             string output = Path.Combine(work, "output.json");
