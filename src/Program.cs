@@ -39,7 +39,7 @@ namespace FileHasher
                 domain = Console.ReadLine();
 
                 // Any failure, such as a missing folder or an unreadable file, ends the loop
-                // silently and no output.json is written.
+                // with its message and no output.json is written.
                 try
                 {
                     string[] files = Directory.GetFiles(path, "*", SearchOption.AllDirectories);
@@ -62,7 +62,7 @@ namespace FileHasher
 
                     Console.WriteLine("Done!");
                 }
-                catch { }
+                catch (Exception e) { Console.WriteLine("Error : " + e.Message); }
             }
             else
             {
@@ -85,7 +85,7 @@ namespace FileHasher
 
                     Console.WriteLine("Done!");
                 }
-                catch { }
+                catch (Exception e) { Console.WriteLine("Error : " + e.Message); }
             }
 
             Console.ReadLine();

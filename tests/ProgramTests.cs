@@ -11,8 +11,8 @@ namespace FileHasher.Tests
     public class ProgramTests
     {
         // Starts the built program in a fresh working folder holding site/, answers its prompts
-        // and returns the output.json it wrote there, or null when it wrote none.
-        static string Run(string answers)
+        // and returns the output.json it wrote there, or null when it wrote none, and what it printed.
+        static string Run(string answers, out string printed)
         {
             string work = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(Path.Combine(work, "site", "sub"));
@@ -23,13 +23,16 @@ namespace FileHasher.Tests
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "FileHasher.dll"))
             {
                 WorkingDirectory = work,
-                RedirectStandardInput = true
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
             };
             using (Process process = Process.Start(start))
             {
                 process.StandardInput.Write(answers);
                 process.StandardInput.Close();
+                var reading = process.StandardOutput.ReadToEndAsync();
                 Assert.True(process.WaitForExit(60000));
+                printed = reading.Result;
             }
             string output = Path.Combine(work, "output.json");
             string json = File.Exists(output) ? File.ReadAllText(output) : null;
@@ -42,7 +45,7 @@ namespace FileHasher.Tests
         [InlineData("y\nhttps://cdn.example.com\n", "https://cdn.example.com")]
         public void ListsEveryFileWithItsPathAndMd5(string answers, string root)
         {
-            var files = JArray.Parse(Run("site\n" + answers))
+            var files = JArray.Parse(Run("site\n" + answers, out _))
                 .ToDictionary(entry => (string)entry["file"], entry => (string)entry["hash"]);
 
             var expected = new Dictionary<string, string>
@@ -54,10 +57,13 @@ namespace FileHasher.Tests
             Assert.Equal(expected, files);
         }
 
-        [Fact]
-        public void MissingFolderWritesNoOutput()
+        [Theory]
+        [InlineData("n\n")]
+        [InlineData("y\nhttps://cdn.example.com\n")]
+        public void MissingFolderWritesNoOutputAndSaysWhy(string answers)
         {
-            Assert.Null(Run("missing\nn\n"));
+            Assert.Null(Run("missing\n" + answers, out string printed));
+            Assert.Contains("Error : Could not find", printed);
         }
     }
 }
