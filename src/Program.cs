@@ -48,10 +48,9 @@ namespace FileHasher
                     foreach (string file in files)
                     {
 
-                        string newPath = domain + file.Substring(path.Length);
-                        string newPath2 = newPath.Replace(@"\", "/");
+                        string newPath = (domain + file.Substring(path.Length)).Replace(@"\", "/");
 
-                        _fileHashes.Add(new fileHashes(newPath2, CreateMd5ForFile(file)));
+                        _fileHashes.Add(new fileHashes(newPath, CreateMd5ForFile(file)));
 
                         Console.WriteLine("Added File : " + file);
                     }
@@ -74,9 +73,9 @@ namespace FileHasher
                     foreach (string file in files)
                     {
 
-                        string newPath2 = file.Replace(@"\", "/");
+                        string newPath = file.Replace(@"\", "/");
 
-                        _fileHashes.Add(new fileHashes(newPath2, CreateMd5ForFile(file)));
+                        _fileHashes.Add(new fileHashes(newPath, CreateMd5ForFile(file)));
 
                         Console.WriteLine("Added File : " + file);
                     }
