@@ -97,10 +97,10 @@ namespace FileHasher
                 // The whole file is loaded into memory before hashing, so memory use grows with
                 // the largest file.
                 byte[] bytes = File.ReadAllBytes(path);
-                byte[] retVal = md5.ComputeHash(bytes);
+                byte[] hash = md5.ComputeHash(bytes);
                 StringBuilder stringBuilder = new StringBuilder();
-                for (int i = 0; i < retVal.Length; i++)
-                { stringBuilder.Append((retVal[i].ToString("X2"))); }
+                for (int i = 0; i < hash.Length; i++)
+                { stringBuilder.Append(hash[i].ToString("X2")); }
                 return stringBuilder.ToString();
             }
         }
